@@ -1,0 +1,7 @@
+namespace Quest.Toad.TrlLoading.Interfaces
+{
+    public interface ITrlBased
+    {
+        string BaseLocation { get; set; }
+    }
+}
