@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Workflow.ComponentModel.Compiler;
-using System.Workflow.ComponentModel.Design;
 using System.Workflow.ComponentModel.Serialization;
 using System.Workflow.ComponentModel;
 using System.Workflow;
@@ -18,8 +17,6 @@ using Quest.Toad.TrlLoading.Interfaces;
 using Quest.Toad.Trl;
 using Quest.Toad.TrlLoading.Conditions;
 using Quest.Toad.TrlLoading.Enums;
-using Quest.Toad.Common.Vocabularies;
-using Quest.Compare.General.SysInterfaces;
 using Quest.Toad.Common.Workflows;
 using Quest.Compare.General.Sys;
 

@@ -5,7 +5,6 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Workflow.ComponentModel;
-using System.Workflow.ComponentModel.Design;
 using System.Workflow.Runtime;
 using Quest.Toad.Common.Workflows;
 using Quest.Toad.Db;

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.Workflow.ComponentModel;
 using Quest.Toad.Trl;
-using Quest.Toad.Trl.Interfaces;
 using System.ComponentModel;
 using Quest.Toad.Common.Constants;
 

@@ -201,11 +201,11 @@ namespace Quest.Toad.Common.Workflows
         }
 
         /// <summary>
-        /// Maps true to Synchronous and false to Asynchronous.
+        /// Maps true to Synchronous and false to Background.
         /// </summary>
         public EnumTrlLoadingModes DefineTrlLoadingMode(bool bIsSynchronous)
         {
-            EnumTrlLoadingModes enumTrlLoadingModes = (bIsSynchronous ? EnumTrlLoadingModes.Synchronous : EnumTrlLoadingModes.Asynchronous);
+            EnumTrlLoadingModes enumTrlLoadingModes = (bIsSynchronous ? EnumTrlLoadingModes.Synchronous : EnumTrlLoadingModes.Background);
             return enumTrlLoadingModes;
         }
 

@@ -4,18 +4,15 @@ using System.ComponentModel.Design;
 using System.Workflow.ComponentModel.Compiler;
 using System.Workflow.ComponentModel.Serialization;
 using System.Workflow.ComponentModel;
-using System.Workflow.ComponentModel.Design;
 using System.Workflow.Runtime;
 using System.Workflow.Activities;
 using System.Workflow.Activities.Rules;
 using Quest.Toad.Common.Activities;
-using Quest.Toad.Common.Conditions;
 using Quest.Toad.TrlLoading.Conditions;
 using Quest.Toad.TrlLoading.Utils;
 using Quest.Toad.TrlLoading.Enums;
 using Quest.Toad.TrlLoading.Interfaces;
 using Quest.Toad.Trl;
-using Quest.Compare.General.SysInterfaces;
 
 namespace Quest.Toad.SqlServer.Doe.Indexes {
 	public partial class IndexLoadActivity : System.Workflow.Activities.SequenceActivity {

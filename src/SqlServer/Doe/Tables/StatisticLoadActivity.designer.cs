@@ -1,21 +1,16 @@
 using System;
 using Quest.Toad.TrlLoading.Conditions;
 using Quest.Toad.Trl;
-using Quest.Toad.Trl.Interfaces;
-using Quest.Common.Messages;
 using Quest.Toad.TrlLoading.Enums;
-using Quest.Common.Messages.Enums;
 using System.ComponentModel;
 using System.Workflow.ComponentModel.Compiler;
 using System.Workflow.ComponentModel.Serialization;
 using System.Workflow.ComponentModel;
-using System.Workflow.ComponentModel.Design;
 using System.Workflow.Runtime;
 using System.Workflow.Activities;
 using System.Workflow.Activities.Rules;
 using Quest.Toad.Common.Activities;
 using System.Threading;
-using Quest.Toad.Trl.Interfaces.Collections;
 
 namespace Quest.Toad.SqlServer.Doe.Tables
 {

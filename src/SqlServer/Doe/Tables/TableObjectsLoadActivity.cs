@@ -25,9 +25,7 @@ namespace Quest.Toad.SqlServer.Doe.Tables
     using System.Workflow.ComponentModel.Compiler;
     using System.Workflow.ComponentModel.Serialization;
     using System.Workflow.ComponentModel;
-    using System.Workflow.ComponentModel.Design;
     using System.Workflow.Runtime;
-    using System.Workflow.Runtime.DebugEngine;
     using System.Workflow.Runtime.Hosting;
     using System.Workflow.Activities;
     using System.Workflow.Activities.Rules;
@@ -36,11 +34,8 @@ namespace Quest.Toad.SqlServer.Doe.Tables
     using Quest.Toad.TrlLoading.Services;
     using Quest.Toad.TrlLoading.Enums;
     using Quest.Toad.TrlLoading.Conditions;
-    using Quest.Toad.TrlLoading.Models;
     using Quest.Toad.Common.Activities;
     using Quest.Toad.TrlLoading.Interfaces;
-    using Quest.Toad.TrlLoading.Exceptions;
-    using Quest.Toad.Common.Utils;
     #endregion
 
     #region

@@ -18,7 +18,6 @@ namespace Quest.Toad.SqlServer.Doe.UDF
     using System.Workflow.ComponentModel;
     using System.Workflow.ComponentModel.Compiler;
     using System.Workflow.ComponentModel.Serialization;
-    using System.Workflow.ComponentModel.Design;
     using System.Workflow.Runtime;
     using System.Workflow.Activities.Rules;
 

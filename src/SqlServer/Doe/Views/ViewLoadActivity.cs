@@ -15,7 +15,6 @@ namespace Quest.Toad.SqlServer.Doe.Views
     using System.Workflow.ComponentModel;
     using System.Workflow.ComponentModel.Compiler;
     using System.Workflow.ComponentModel.Serialization;
-    using System.Workflow.ComponentModel.Design;
     using System.Workflow.Runtime;
     using System.Workflow.Activities.Rules;
 

@@ -3,13 +3,11 @@ using System.ComponentModel;
 using System.Workflow.ComponentModel.Compiler;
 using System.Workflow.ComponentModel.Serialization;
 using System.Workflow.ComponentModel;
-using System.Workflow.ComponentModel.Design;
 using System.Workflow.Runtime;
 using System.Workflow.Activities;
 using System.Workflow.Activities.Rules;
 using Quest.Toad.Common.Activities;
 using Quest.Toad.Trl;
-using Quest.Toad.Trl.Interfaces;
 using System.Threading;
 
 namespace Quest.Toad.SqlServer.Doe.Views
