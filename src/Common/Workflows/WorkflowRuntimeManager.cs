@@ -2,7 +2,8 @@
  * Keeps one workflow runtime for each pair of key object and managed thread, shared through the
  * singleton RuntimeManager. Each runtime is built with a type provider for this assembly, a
  * scheduler that dispatches through the creating thread's synchronization context, the connection
- * when the key is one, and two more services. The runtime is stored and started, and later calls
+ * when the key is one, the monitor manager, and an external data exchange service that serves the
+ * data provider manager. The runtime is stored and started, and later calls
  * with the same key on the same thread get it back. When a workflow completes and none are left
  * loaded, the runtime is passed to Runtimes.Remove. A caller that starts a workflow can block on
  * an AutoResetEvent with WaitOneResetEvent, which keeps Windows Forms messages flowing and, on
@@ -174,7 +175,9 @@ namespace Quest.Toad.Common.Workflows
                 }
 
                 workflowRuntime.AddService(new TrlUpdatedMonitorManager());
-                workflowRuntime.AddService(new ExternalDataExchangeService());
+                ExternalDataExchangeService externalDataExchangeService = new ExternalDataExchangeService();
+                workflowRuntime.AddService(externalDataExchangeService);
+                externalDataExchangeService.AddService(new TrlLoadingDataProviderManager());
 
                 // All AddService calls come before StartRuntime because WorkflowRuntime refuses
                 // new services once it has started.
