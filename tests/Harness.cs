@@ -1,13 +1,17 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using System.Workflow.Activities;
+using System.Workflow.ComponentModel;
 using System.Workflow.Runtime;
 using Quest.FastData;
+using Quest.Toad.Common.Activities;
 using Quest.Toad.Common.Workflows;
 using Quest.Toad.Db;
 using Quest.Toad.SqlServer.Common.Base;
@@ -91,6 +95,25 @@ namespace Backend.Tests
             return Run.Rows(table);
         }
 
+        /// <summary>A script workflow with one sequence named for each SQL object loading id.</summary>
+        public static SequenceActivity ScriptWorkflow()
+        {
+            SequenceActivity script = new SequenceActivity();
+            foreach (string name in new[] { "TableSqlObject", "IndexSqlObject", "ViewSqlObject", "SPSqlObject" })
+            {
+                script.Activities.Add(new SequenceActivity { Name = name });
+            }
+
+            return script;
+        }
+
+        /// <summary>Location and rows of each SQL object loaded under the script workflow's sequence of that name.</summary>
+        public static string[] Scripted(CompositeActivity script, string name)
+        {
+            return ((CompositeActivity)script.GetActivityByName(name)).Activities.Cast<SqlObjectScriptActivity>()
+                .Select(activity => (FolderSqlObject)activity.SqlObject).Select(sqlObject => sqlObject.Location + ":" + Rows(sqlObject.Data)).ToArray();
+        }
+
         /// <summary>Writes the files "name.csv" with a header and the given rows into a new folder.</summary>
         public static string Folder(params string[] files)
         {
@@ -105,13 +128,34 @@ namespace Backend.Tests
             return folder;
         }
 
-        /// <summary>Runs the action on a new thread that has a Windows Forms synchronization context.</summary>
-        public static void OnUiThread(Action action)
+        /// <summary>Actions for the one thread that has a Windows Forms synchronization context; Mono's
+        /// context sends to the thread that first created one, so every test shares that thread.</summary>
+        private static readonly BlockingCollection<Action> uiActions = StartUiThread();
+
+        private static BlockingCollection<Action> StartUiThread()
         {
-            Exception failure = null;
+            BlockingCollection<Action> actions = new BlockingCollection<Action>();
             Thread thread = new Thread(() =>
             {
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                foreach (Action action in actions.GetConsumingEnumerable())
+                {
+                    action();
+                }
+            });
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            return actions;
+        }
+
+        /// <summary>Runs the action on the thread that has a Windows Forms synchronization context.</summary>
+        public static void OnUiThread(Action action)
+        {
+            Exception failure = null;
+            ManualResetEvent done = new ManualResetEvent(false);
+            uiActions.Add(() =>
+            {
                 try
                 {
                     action();
@@ -120,10 +164,10 @@ namespace Backend.Tests
                 {
                     failure = exc;
                 }
+
+                done.Set();
             });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
+            done.WaitOne();
             if (failure != null)
             {
                 throw new Exception("Failed on the UI thread", failure);
@@ -146,6 +190,7 @@ namespace Backend.Tests
                 run.Provider.Connection = connection;
                 run.Provider.Instance = instance;
                 runtime.GetService<BaseTrlUpdatedMonitorManager>().Add(instance.InstanceId, run.Monitor);
+                runtime.GetService<BaseTrlLoadingDataProviderManager>().Add(instance.InstanceId, run.Provider);
                 if (prepare != null)
                 {
                     prepare(run);
