@@ -81,18 +81,13 @@ namespace Backend.Tests
         public string Ended;
         public bool Waited;
         public int UiThread;
-
-        public static string Rows(DataTable table)
-        {
-            return string.Join("|", table.Rows.Cast<DataRow>().Select(row => string.Join(",", row.ItemArray)));
-        }
     }
 
     public static class Harness
     {
         public static string Rows(DataTable table)
         {
-            return Run.Rows(table);
+            return string.Join("|", table.Rows.Cast<DataRow>().Select(row => string.Join(",", row.ItemArray)));
         }
 
         /// <summary>A script workflow with one sequence named for each SQL object loading id.</summary>
