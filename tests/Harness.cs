@@ -36,16 +36,16 @@ namespace Backend.Tests
         Rules = 1 << 21, Traces = 1 << 22
     }
 
-    /// <summary>Records each TRL the workflow reports: loading id, rows, and the thread it came on.</summary>
+    /// <summary>Records each TRL the workflow reports: loading id, rows, the thread it came on and whether it loaded in the background.</summary>
     public sealed class Monitor : ITrlUpdatedMonitorService
     {
         public readonly List<string> Loaded = new List<string>();
-        public readonly List<int> Threads = new List<int>();
+        public readonly List<string> Threads = new List<string>();
 
         public void TrlUpdated(ITrlUpdate itrlUpdate, Enum enumValue, FastTable fastTable)
         {
             Loaded.Add(enumValue + ":" + Harness.Rows(fastTable));
-            Threads.Add(Thread.CurrentThread.ManagedThreadId);
+            Threads.Add(Thread.CurrentThread.ManagedThreadId + (itrlUpdate.BackgroundProcessing ? " background" : " synchronous"));
         }
     }
 

@@ -65,7 +65,7 @@ namespace Backend.Tests
 
             Assert.Equal("completed", run.Ended);
             Assert.Equal(new[] { "ViewProperties:v1,dbo", "ViewColumns:id,int|name,nvarchar" }, run.Monitor.Loaded);
-            Assert.All(run.Monitor.Threads, thread => Assert.Equal(run.UiThread, thread));
+            Assert.Equal(new[] { run.UiThread + " background", run.UiThread + " background" }, run.Monitor.Threads);
         }
 
         [Fact]
