@@ -34,10 +34,7 @@ namespace System.Workflow.ComponentModel.Compiler
     {
         public ValidationManager(IServiceProvider serviceProvider)
         {
-            ServiceProvider = serviceProvider;
         }
-
-        public IServiceProvider ServiceProvider { get; private set; }
     }
 
     public class ValidationError
@@ -113,12 +110,6 @@ namespace System.Workflow.ComponentModel.Serialization
     {
         public WorkflowMarkupSourceAttribute(string fileName, string md5Digest)
         {
-            FileName = fileName;
-            MD5Digest = md5Digest;
         }
-
-        public string FileName { get; private set; }
-
-        public string MD5Digest { get; private set; }
     }
 }

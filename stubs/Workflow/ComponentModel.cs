@@ -29,15 +29,10 @@ namespace System.Workflow.ComponentModel
 
         public PropertyMetadata(DependencyPropertyOptions options)
         {
-            Options = options;
+            IsMetaProperty = (options & DependencyPropertyOptions.Metadata) != 0;
         }
 
-        public DependencyPropertyOptions Options { get; private set; }
-
-        public bool IsMetaProperty
-        {
-            get { return (Options & DependencyPropertyOptions.Metadata) != 0; }
-        }
+        public bool IsMetaProperty { get; private set; }
     }
 
     public sealed class DependencyProperty
@@ -378,12 +373,6 @@ namespace System.Workflow.ComponentModel
         public CompositeActivity()
         {
             Activities = new ActivityCollection(this);
-        }
-
-        public CompositeActivity(string name)
-            : this()
-        {
-            Name = name;
         }
 
         public ActivityCollection Activities { get; private set; }
