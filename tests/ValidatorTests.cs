@@ -33,6 +33,10 @@ namespace Backend.Tests
 
             createViewSqlObject.Enabled = false;
             Assert.Equal(new[] { "298 warning sEnumValueName.LoadingId" }, Validate(createViewSqlObject));
+
+            CallExternalMethodAdvActivity createTableSqlObject = (CallExternalMethodAdvActivity)new TableObjectsLoadActivity().GetActivityByName("callExternalActCreateTableSqlObject");
+            createTableSqlObject.ParameterBindings["sEnumValueName"].SetBinding(WorkflowParameterBinding.ValueProperty, new ActivityBind { Name = "noSuchActivity", Path = "LoadingId" });
+            Assert.Equal(new[] { "298 warning sEnumValueName.LoadingId" }, Validate(createTableSqlObject));
         }
 
         [Fact]

@@ -57,9 +57,9 @@ namespace Quest.Toad.Common.Validators
                                 {
                                     ActivityBind activityBind = workflowParameterBinding.GetBinding(WorkflowParameterBinding.ValueProperty);
                                     // Resolves the activity the binding points at by the bind's
-                                    // Name.
+                                    // Name; when no activity has that name, the warning stays.
                                     Activity activity = callExternalMethodAdvActivity.GetActivityByName(activityBind.Name);
-                                    DependencyProperty dependencyProperty = DependencyProperty.FromName(sPropertiesSplitted[1], activity.GetType());
+                                    DependencyProperty dependencyProperty = activity == null ? null : DependencyProperty.FromName(sPropertiesSplitted[1], activity.GetType());
                                     // Only a registered dependency property whose default metadata
                                     // marks it as a meta property qualifies; a null lookup keeps
                                     // the warning.
