@@ -26,6 +26,12 @@ namespace Quest.Toad.TrlLoading.Services
         private Dictionary<Guid, ITrlLoadingDataProvier> _dicGuidProviders;
 
         /// <summary>
+        /// Guards _dicGuidProviders: the host adds and removes providers while workflow instances
+        /// look theirs up on runtime threads.
+        /// </summary>
+        private readonly object _syncRoot = new object();
+
+        /// <summary>
         /// gets the appropriate data provider corresponding
         /// to the guid
         /// </summary>
@@ -36,10 +42,13 @@ namespace Quest.Toad.TrlLoading.Services
         /// </history>
         public override ITrlLoadingDataProvier Get(System.Guid guid)
         {
-            // Indexer lookup: an unregistered guid throws KeyNotFoundException.
-            ITrlLoadingDataProvier itrlUpdatedMonitorService =
-                    Providers[guid];
-            return itrlUpdatedMonitorService;
+            lock (_syncRoot)
+            {
+                // Indexer lookup: an unregistered guid throws KeyNotFoundException.
+                ITrlLoadingDataProvier itrlUpdatedMonitorService =
+                        Providers[guid];
+                return itrlUpdatedMonitorService;
+            }
         }
 
         /// <summary>
@@ -52,8 +61,11 @@ namespace Quest.Toad.TrlLoading.Services
         /// </history>
         public override void Add(Guid guid, ITrlLoadingDataProvier itrlLoadingDataProvier)
         {
-            // Adding a second provider under the same guid throws ArgumentException.
-            Providers.Add(guid, itrlLoadingDataProvier);
+            lock (_syncRoot)
+            {
+                // Adding a second provider under the same guid throws ArgumentException.
+                Providers.Add(guid, itrlLoadingDataProvier);
+            }
         }
 
         /// <summary>
@@ -65,8 +77,11 @@ namespace Quest.Toad.TrlLoading.Services
         /// </history>
         public override void Remove(Guid guid)
         {
-            // An unknown guid is ignored.
-            Providers.Remove(guid);
+            lock (_syncRoot)
+            {
+                // An unknown guid is ignored.
+                Providers.Remove(guid);
+            }
         }
 
         /// <summary>
@@ -76,14 +91,17 @@ namespace Quest.Toad.TrlLoading.Services
         {
             get
             {
-                // Reading this creates the dictionary if needed, so an unused manager reports 0.
-                return Providers.Count;
+                lock (_syncRoot)
+                {
+                    // Reading this creates the dictionary if needed, so an unused manager reports 0.
+                    return Providers.Count;
+                }
             }
         }
         
         /// <summary>
         /// Dictionary of registered data providers
-        /// with key of workflow instance
+        /// with key of workflow instance; read it only under _syncRoot
         /// </summary>
         private Dictionary<Guid, ITrlLoadingDataProvier> Providers
         {

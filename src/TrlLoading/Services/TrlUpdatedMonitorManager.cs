@@ -20,6 +20,12 @@ namespace Quest.Toad.TrlLoading.Services
         private Dictionary<System.Guid, ITrlUpdatedMonitorService> _dicGuidMonitors;
 
         /// <summary>
+        /// Guards _dicGuidMonitors: the host adds and removes monitors while workflow instances
+        /// look theirs up on runtime threads.
+        /// </summary>
+        private readonly object _syncRoot = new object();
+
+        /// <summary>
         /// gets the appropriate ITrlUpdatedMonitorService object corresponding
         /// to the guid
         /// </summary>
@@ -27,11 +33,14 @@ namespace Quest.Toad.TrlLoading.Services
         /// <returns>the appropriate ITrlUpdatedMonitorService</returns>
         public override ITrlUpdatedMonitorService Get(System.Guid guid)
         {
-            // Dictionary indexer: an unknown guid throws KeyNotFoundException rather than
-            // returning null.
-            ITrlUpdatedMonitorService itrlUpdatedMonitorService = 
-                    this.Monitors[guid];
-            return itrlUpdatedMonitorService;
+            lock (_syncRoot)
+            {
+                // Dictionary indexer: an unknown guid throws KeyNotFoundException rather than
+                // returning null.
+                ITrlUpdatedMonitorService itrlUpdatedMonitorService = 
+                        this.Monitors[guid];
+                return itrlUpdatedMonitorService;
+            }
         }
 
         /// <summary>
@@ -41,9 +50,12 @@ namespace Quest.Toad.TrlLoading.Services
         /// <param name="itrlUpdatedMonitorService">a new updated monitor service </param>
         public override void Add(Guid guid, ITrlUpdatedMonitorService itrlUpdatedMonitorService)
         {
-            // A guid already present makes Dictionary.Add throw ArgumentException; the existing
-            // monitor is not replaced.
-            this.Monitors.Add(guid, itrlUpdatedMonitorService);
+            lock (_syncRoot)
+            {
+                // A guid already present makes Dictionary.Add throw ArgumentException; the existing
+                // monitor is not replaced.
+                this.Monitors.Add(guid, itrlUpdatedMonitorService);
+            }
         }
 
         /// <summary>
@@ -52,13 +64,16 @@ namespace Quest.Toad.TrlLoading.Services
         /// <param name="guid">key guid object</param>
         public override void Remove(Guid guid)
         {
-            // Removing a guid that was never added does nothing.
-            this.Monitors.Remove(guid);
+            lock (_syncRoot)
+            {
+                // Removing a guid that was never added does nothing.
+                this.Monitors.Remove(guid);
+            }
         }
 
         /// <summary>
         /// Creates the dictionary on first access, so the manager needs no setup before Get, Add or
-        /// Remove.
+        /// Remove. Read it only under _syncRoot.
         /// </summary>
         private Dictionary<Guid, ITrlUpdatedMonitorService> Monitors
         {
