@@ -71,10 +71,10 @@ namespace Quest.Toad.Common.Workflows
             get
             {
                 // The dictionary is created on the first read of Runtimes rather than in the
-                // constructor.
+                // constructor; when two threads race, the first one stored is kept.
                 if (_syncKeyDictionaryRuntimes == null)
                 {
-                    _syncKeyDictionaryRuntimes = new SynchronizedKeyedDictionarySimple<StructuredKey<object, int>, WorkflowRuntime>();
+                    Interlocked.CompareExchange(ref _syncKeyDictionaryRuntimes, new SynchronizedKeyedDictionarySimple<StructuredKey<object, int>, WorkflowRuntime>(), null);
                 }
 
                 return _syncKeyDictionaryRuntimes;
