@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Workflow.Activities;
+using Quest.Toad.Common.Activities;
 using Quest.Toad.SqlServer.Doe.FirewallRules;
 using Quest.Toad.SqlServer.Doe.Indexes;
 using Quest.Toad.SqlServer.Doe.StoredProcs;
@@ -94,6 +95,30 @@ namespace Backend.Tests
             Assert.Equal("completed", run.Ended);
             Assert.Equal(new[] { loadingId }, run.Provider.Asked);
             Assert.Equal(new[] { loadingId + ":o1,dbo" }, Harness.Scripted(script, loadingId));
+        }
+
+        /// <summary>ViewObjectsLoadActivity with a handler on its loader's TrlLoaded event.</summary>
+        public sealed class ObservedViewObjectsLoadActivity : ViewObjectsLoadActivity
+        {
+            public static readonly List<LoadSqlObjectActivity.ObjectLoadedEventArgs> Loaded = new List<LoadSqlObjectActivity.ObjectLoadedEventArgs>();
+
+            public ObservedViewObjectsLoadActivity()
+            {
+                GetActivityByName("loadSqlObjectActivity").AddHandler(LoadSqlObjectActivity.TrlLoadedEvent, new EventHandler<LoadSqlObjectActivity.ObjectLoadedEventArgs>((sender, e) => Loaded.Add(e)));
+            }
+        }
+
+        [Fact]
+        public void TrlLoadedHandlersGetTheConnectionAndInstanceOfTheLoad()
+        {
+            string folder = Harness.Folder("ViewSqlObject=o1,dbo");
+
+            Run run = Harness.Load(typeof(ObservedViewObjectsLoadActivity), folder, null, null);
+
+            Assert.Equal("completed", run.Ended);
+            LoadSqlObjectActivity.ObjectLoadedEventArgs loaded = Assert.Single(ObservedViewObjectsLoadActivity.Loaded);
+            Assert.Same(run.Provider.Connection, loaded.Connection);
+            Assert.Equal(run.Provider.Instance.InstanceId, loaded.WorkflowInstanceID);
         }
 
         [Theory]

@@ -309,7 +309,11 @@ namespace Quest.Toad.Common.Activities {
 		}
 
 		protected virtual void OnObjectLoaded(ActivityExecutionContext activityExecutionContext, ITrlSourceAsynchronous itrlSourceAsynchronous) {
-			this.RaiseGenericEvent(LoadSqlObjectActivity.TrlLoadedEvent, this, EventArgs.Empty);
+			this.RaiseGenericEvent(LoadSqlObjectActivity.TrlLoadedEvent, this, new ObjectLoadedEventArgs {
+				Connection = activityExecutionContext.GetService<IConnection>(),
+				WorkflowInstanceID = WorkflowInstanceId,
+				LoadingMode = (EnumTrlLoadingModes)GetLoadingMode(this)
+			});
 			var scriptWorkflow = GetScriptWorkflow(this);
 			if (scriptWorkflow != null) {
 				((CompositeActivity)((CompositeActivity)scriptWorkflow).GetActivityByName(this.LoadingId)).Activities.Add(new SqlObjectScriptActivity() {

@@ -293,7 +293,7 @@ namespace Quest.Toad.Common.Activities
          {
             trlUpdatedMonitorService.TrlUpdated(eventArgs.Trl, eventArgs.LoadingId, eventArgs.Data);
          }
-         RaiseGenericEvent<EventArgs>(TrlLoadedEvent, this, eventArgs);
+         RaiseGenericEvent<TrlLoadedEventArgs>(TrlLoadedEvent, this, eventArgs);
       }
 
       /// <summary>Retrieves FastTable stored in the TRL.</summary>
