@@ -345,6 +345,7 @@ namespace Quest.Toad.Common.Activities {
 		}
 
 		private void OnObject_SourcesReady(object oSender, EventArgs objectLoadedEventArgs) {
+			((ITrlSourceAsynchronous)oSender).SourcesReady -= OnObject_SourcesReady;
 			var objectLoadedEventArgsReal = (ObjectLoadedEventArgs)objectLoadedEventArgs;
 			var workflowRuntime = WorkflowRuntimeManager.RuntimeManager.GetRuntime(objectLoadedEventArgsReal.Connection);
 			var workflowInstance = workflowRuntime.GetLoadedWorkflows().FirstOrDefault(workflowPar => workflowPar.InstanceId == objectLoadedEventArgsReal.WorkflowInstanceID);
