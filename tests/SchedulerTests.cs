@@ -79,9 +79,9 @@ namespace Backend.Tests
             List<string> ran = new List<string>();
             CountdownEvent done = new CountdownEvent(3);
             Action<string, int> schedule = (name, ms) => Call(service, "Schedule", (WaitCallback)(state => { lock (ran) { ran.Add(name); } done.Signal(); }), Guid.NewGuid(), DateTime.UtcNow.AddMilliseconds(ms), Guid.NewGuid());
-            schedule("third", 300);
+            schedule("third", 650);
             schedule("first", -100);
-            schedule("second", 150);
+            schedule("second", 400);
             Guid cancelled = Guid.NewGuid();
             Call(service, "Schedule", (WaitCallback)(state => ran.Add("cancelled")), Guid.NewGuid(), DateTime.UtcNow.AddMilliseconds(200), cancelled);
             Call(service, "Cancel", cancelled);
