@@ -152,19 +152,14 @@ namespace Quest.Toad.Common.Workflows
                 
                 // Registers the executing assembly so the runtime can resolve workflow and
                 // activity types declared in it.
-                TypeProvider typeProviderAdditiona = new TypeProvider(null);
-                typeProviderAdditiona.AddAssembly(Assembly.GetExecutingAssembly());
-                workflowRuntime.AddService(typeProviderAdditiona);
+                TypeProvider typeProvider = new TypeProvider(null);
+                typeProvider.AddAssembly(Assembly.GetExecutingAssembly());
+                workflowRuntime.AddService(typeProvider);
 
-                WorkflowSchedulerService workflowSchedulerService = null;
                 // Constructed on the calling thread, so it captures that thread's
                 // SynchronizationContext. On a Windows Forms UI thread, scheduled workflow work is
                 // then sent to that UI thread.
-                workflowSchedulerService = new SynchronizationContextSchedulerService();
-                if (workflowSchedulerService != null)
-                {
-                    workflowRuntime.AddService(workflowSchedulerService);
-                }
+                workflowRuntime.AddService(new SynchronizationContextSchedulerService());
 
                 // The connection is added as a runtime service only when the key implements
                 // IConnection; any other key object just serves as a lookup value.
@@ -193,7 +188,7 @@ namespace Quest.Toad.Common.Workflows
                     // and the second one removes it.
                     if (sender.GetLoadedWorkflows().Count <= 0)
                     {
-                        Runtimes.Remove((WorkflowRuntime)sender);
+                        Runtimes.Remove(sender);
                     }
                 };
             }
@@ -208,8 +203,7 @@ namespace Quest.Toad.Common.Workflows
         /// </summary>
         public EnumTrlLoadingModes DefineTrlLoadingMode(bool bIsSynchronous)
         {
-            EnumTrlLoadingModes enumTrlLoadingModes = (bIsSynchronous ? EnumTrlLoadingModes.Synchronous : EnumTrlLoadingModes.Background);
-            return enumTrlLoadingModes;
+            return bIsSynchronous ? EnumTrlLoadingModes.Synchronous : EnumTrlLoadingModes.Background;
         }
 
         /// <summary>
@@ -222,8 +216,7 @@ namespace Quest.Toad.Common.Workflows
         /// </summary>
         public EnumSheduleServices DefineScheduleServiceMode(bool bIsSynchronous)
         {
-            EnumSheduleServices enumSheduleServices = DefineScheduleServiceMode(DefineTrlLoadingMode(bIsSynchronous));
-            return enumSheduleServices;
+            return DefineScheduleServiceMode(DefineTrlLoadingMode(bIsSynchronous));
         }
 
         public EnumSheduleServices DefineScheduleServiceMode(EnumTrlLoadingModes enumTrlLoadingModes)
@@ -254,7 +247,7 @@ namespace Quest.Toad.Common.Workflows
             // takes at least 20 ms, so 1000 iterations take at least 20 s and the 60 second
             // elapsed check decides.
             int iSmallTimeSpanPeriods = (int)timeSpanTimeout.TotalSeconds / iWaitTimeout;
-            int iCalculatedIterations = (int)(timeSpanTimeout.TotalMilliseconds / (double)iWaitTimeout / (double)iSmallTimeSpanPeriods);
+            int iCalculatedIterations = (int)(timeSpanTimeout.TotalMilliseconds / iWaitTimeout / iSmallTimeSpanPeriods);
 
             int iIterator = 0;
             DateTime dtStart = DateTime.Now;
