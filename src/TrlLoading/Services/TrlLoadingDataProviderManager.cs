@@ -45,9 +45,7 @@ namespace Quest.Toad.TrlLoading.Services
             lock (_syncRoot)
             {
                 // Indexer lookup: an unregistered guid throws KeyNotFoundException.
-                ITrlLoadingDataProvier itrlUpdatedMonitorService =
-                        Providers[guid];
-                return itrlUpdatedMonitorService;
+                return Providers[guid];
             }
         }
 

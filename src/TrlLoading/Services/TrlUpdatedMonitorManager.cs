@@ -37,9 +37,7 @@ namespace Quest.Toad.TrlLoading.Services
             {
                 // Dictionary indexer: an unknown guid throws KeyNotFoundException rather than
                 // returning null.
-                ITrlUpdatedMonitorService itrlUpdatedMonitorService = 
-                        this.Monitors[guid];
-                return itrlUpdatedMonitorService;
+                return this.Monitors[guid];
             }
         }
 

@@ -27,7 +27,7 @@ namespace Quest.Toad.SqlServer.Common.Base
         /// <history>
         /// 	09/06/2010 Created
         /// </history>
-        public abstract void Add(System.Guid guid, Quest.Toad.TrlLoading.Interfaces.ITrlLoadingDataProvier itrlUpdatedMonitorService);
+        public abstract void Add(System.Guid guid, Quest.Toad.TrlLoading.Interfaces.ITrlLoadingDataProvier itrlLoadingDataProvier);
 
         /// <summary>
         /// Removes the data provider according to the key
