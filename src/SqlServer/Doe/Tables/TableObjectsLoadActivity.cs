@@ -35,6 +35,7 @@ namespace Quest.Toad.SqlServer.Doe.Tables
     using Quest.Toad.TrlLoading.Enums;
     using Quest.Toad.TrlLoading.Conditions;
     using Quest.Toad.Common.Activities;
+    using Quest.Toad.Common.Constants;
     using Quest.Toad.TrlLoading.Interfaces;
     #endregion
 
@@ -211,7 +212,7 @@ namespace Quest.Toad.SqlServer.Doe.Tables
         {
             ReplicatorActivity oReplicatorActivity = (ReplicatorActivity)sender;
             CallExternalMethodActivity oCallExReplicaAct_GenerateLocations = (CallExternalMethodActivity)GetActivityByName("callExternalActGenerateIndexesLocations");
-            oReplicatorActivity.InitialChildData = (IList)oCallExReplicaAct_GenerateLocations.ParameterBindings["(ReturnValue)"].Value;
+            oReplicatorActivity.InitialChildData = (IList)oCallExReplicaAct_GenerateLocations.ParameterBindings[CommonConstants.CallExternalMethodAct_ReturnValueKey].Value;
             _replicatorActIndexes_Count = 0;
         }
 
