@@ -94,7 +94,7 @@ namespace Quest.Toad.Common.Activities
       public static readonly DependencyProperty LoadingModeProperty = DependencyProperty.RegisterAttached("LoadingMode", typeof(EnumTrlLoadingModes), typeof(LoadTrlDataActivity));
       #endregion //Private area
 
-      #region LoadTrlDataActivity.Properties.cs
+      #region Properties
 
       [Description("TRL loading mode")]
       [Category("General")]
@@ -276,10 +276,7 @@ namespace Quest.Toad.Common.Activities
          IConnection connection = activityExecutionContext.GetService<IConnection>();
 
          ITrlScheme trlScheme = connection.Scheme;
-         ITrl trl = trlScheme.ImplementTrl(Location, connection);
-         ITrlUpdate trlUpdate = trl as ITrlUpdate;
-
-         return trlUpdate;
+         return trlScheme.ImplementTrl(Location, connection) as ITrlUpdate;
       }
 
       /// <summary>Run-time event - simple transponder for TRL loaded event.</summary>
