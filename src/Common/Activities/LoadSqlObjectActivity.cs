@@ -324,12 +324,12 @@ namespace Quest.Toad.Common.Activities {
 
 		private void CheckLoadingID(string sSqlObjectTypeName) {
 			if(UseBaseLocationAsQueueName) {
-				if(sSqlObjectTypeName.ToString() != this.BaseLocation) {
-					throw new InvalidOperationException(String.Format("Property 'BaseLocation' '{0}' of 'LoadSqlObjectActivity' must be equal to queue name: '{1}'", this.BaseLocation, sSqlObjectTypeName.ToString()));
+				if(sSqlObjectTypeName != this.BaseLocation) {
+					throw new InvalidOperationException(String.Format("Property 'BaseLocation' '{0}' of 'LoadSqlObjectActivity' must be equal to queue name: '{1}'", this.BaseLocation, sSqlObjectTypeName));
 				}
 			} else {
-				if(sSqlObjectTypeName.ToString() != this.LoadingId) {
-					throw new InvalidOperationException(String.Format("Property 'LoadingId' '{0}' of 'LoadSqlObjectActivity' must be equal to enumerator loading action identifier: '{1}'", this.LoadingId, sSqlObjectTypeName.ToString()));
+				if(sSqlObjectTypeName != this.LoadingId) {
+					throw new InvalidOperationException(String.Format("Property 'LoadingId' '{0}' of 'LoadSqlObjectActivity' must be equal to enumerator loading action identifier: '{1}'", this.LoadingId, sSqlObjectTypeName));
 				}
 			}
 		}
