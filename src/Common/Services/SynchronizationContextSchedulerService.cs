@@ -394,7 +394,7 @@ namespace Quest.Toad.Common.Services
             /// <param name="when">Time for execution.</param>
             public CallbackInfo(WorkflowSchedulerService service, WaitCallback callback, object state, DateTime when)
             {
-                // service is stored but not read by any member shown here.
+                // service is stored but not read.
                 this.service = service;
                 this.callback = callback;
                 this.state = state;
